@@ -18,6 +18,7 @@ public static class Program
         EngineHost.Reset(seed);
         Scenes.Register();
         EngineHost.LoadScene("MainMenu");
+        EngineHost.Frame();
         Console.WriteLine("Commands: wait S, press KEY, hold KEY S, mouse X Y, click N, scroll D, ui NAME, select NAME I, slide NAME V, spawn TAG X Y, scene NAME, status, quit");
         string line;
         while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
@@ -63,7 +64,7 @@ public static class Program
             case "select": Named(w[1]).GetComponent<TMP_Dropdown>().value = int.Parse(w[2]); EngineHost.Frame(); break;
             case "slide": Named(w[1]).GetComponent<Slider>().value = F(w[2]); EngineHost.Frame(); break;
             case "spawn": EnemyPool.Instance.SpawnFromPool(w[1], new Vector3(F(w[2]), F(w[3]), 0), Quaternion.identity); break;
-            case "scene": EngineHost.LoadScene(w[1]); break;
+            case "scene": EngineHost.LoadScene(w[1]); EngineHost.Frame(); break;
             case "status": return Status();
             default: throw new ArgumentException(w[0]);
         }
@@ -84,7 +85,7 @@ public static class Program
         var s = new System.Text.StringBuilder($"[{EngineHost.ActiveScene} at {Time.time:F2}s]\n");
         var live = EngineHost.SceneObjects().Where(g => g.activeInHierarchy).ToList();
         foreach (TMP_Text t in live.SelectMany(g => g.GetComponents<TMP_Text>()).Where(t => t.enabled && t.text != ""))
-            s.Append($"{t.name}: {t.text.Replace("\n", " | ")}\n");
+            s.Append($"{t.name}: {System.Text.RegularExpressions.Regex.Replace(t.text, "<[^>]*>", "").Replace("\n", " | ")}\n");
         foreach (Image i in live.Select(g => g.GetComponent<Image>()).Where(i => i != null && i.name == "WeaponIcon"))
             s.Append($"WeaponIcon: {i.sprite?.name}\n");
         var sounds = live.SelectMany(g => g.GetComponents<AudioSource>()).SelectMany(a => a.Playing.Select(c => a.volume < 1f ? $"{c.name} (volume {a.volume:F2})" : c.name));
