@@ -39,13 +39,6 @@ public class PlayerHealth : MonoBehaviour
         TargetManager.UnregisterPlayer(transform);
     }
 
-    void Start()
-    {
-        // TargetManager's Awake clears its lists and may run after OnEnable above; Start comes
-        // after every Awake, so registering again here keeps the player listed.
-        TargetManager.RegisterPlayer(transform);
-    }
-
     void Update()
     {
         if (isDead) return;
