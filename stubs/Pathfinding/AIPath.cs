@@ -14,8 +14,8 @@ namespace Pathfinding
     {
         public float maxSpeed = 1f;
         public float repathRate = 0.5f;
-        public float pickNextWaypointDist = 0.5f; // advance to the next waypoint within this distance
-        public float endReachedDistance = 0.1f;   // the last waypoint counts as reached within this distance
+        public float pickNextWaypointDist = 0.5f;
+        public float endReachedDistance = 0.1f; // for the last waypoint
 
         public Vector3 destination { get; set; } = Vector3.positiveInfinity; // infinity: no destination
         public System.Action onSearchPath { get; set; }
@@ -26,11 +26,7 @@ namespace Pathfinding
 
         void OnEnable() { path = null; repathTimer = 0f; }
 
-        Vector2 Position()
-        {
-            Rigidbody2D rb = GetComponent<Rigidbody2D>();
-            return rb != null ? rb.position : (Vector2)transform.position;
-        }
+        Vector2 Position() { Rigidbody2D rb = GetComponent<Rigidbody2D>(); return rb != null ? rb.position : (Vector2)transform.position; }
 
         public void SearchPath()
         {

@@ -43,7 +43,7 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool activeSelfFlag = true, isPrefab, keepOnLoad;
+        internal bool activeSelfFlag = true, isPrefab, keepOnLoad, rooted;
         public Transform transform { get; internal set; }
         public string tag { get; set; } = "Untagged";
         public int layer;
@@ -68,7 +68,7 @@ namespace UnityEngine
             {
                 if (!activeSelfFlag || destroyed) return false;
                 Transform p = transform.parent;
-                return p != null ? p.gameObject.activeInHierarchy : !isPrefab && Engine.roots.Contains(this);
+                return p != null ? p.gameObject.activeInHierarchy : !isPrefab && rooted;
             }
         }
 
@@ -90,7 +90,11 @@ namespace UnityEngine
             if (c is MonoBehaviour mb && activeInHierarchy && !Engine.loading) Engine.Awaken(mb);
             return c;
         }
-        public T GetComponent<T>() => (T)(object)components.FirstOrDefault(c => c is T && !c.destroyed);
+        public T GetComponent<T>()
+        {
+            foreach (Component c in components) if (c is T t && !c.destroyed) return t;
+            return default;
+        }
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => transform.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.GetComponentsInChildren<T>(includeInactive);

@@ -77,8 +77,7 @@ namespace UnityEngine
         const float Touch = 0.01f;
         static readonly Dictionary<(Collider2D, Collider2D), bool> contacts = new Dictionary<(Collider2D, Collider2D), bool>();
 
-        internal static List<Collider2D> All() => Engine.SceneObjects().Where(g => g.activeInHierarchy)
-            .SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
+        internal static List<Collider2D> All() => Engine.Live<Collider2D>().Where(c => c.enabled).ToList();
 
         public static Collider2D OverlapPoint(Vector2 point, int layerMask)
         {
@@ -107,17 +106,19 @@ namespace UnityEngine
                 if (rb.bodyType == RigidbodyType2D.Dynamic) PushOut(rb, all, solids);
             }
             var now = new Dictionary<(Collider2D, Collider2D), bool>();
+            Bounds[] box = all.Select(c => c.bounds).ToArray();
+            Rigidbody2D[] body = all.Select(c => c.attachedRigidbody).ToArray();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
                 {
-                    Collider2D a = all[i], b = all[j];
-                    Rigidbody2D ra = a.attachedRigidbody, rbb = b.attachedRigidbody;
+                    Rigidbody2D ra = body[i], rbb = body[j];
                     if ((ra == null && rbb == null) || ra == rbb) continue;
+                    Collider2D a = all[i], b = all[j];
                     bool trigger = a.isTrigger || b.isTrigger;
                     bool dynamic = (ra != null && ra.bodyType == RigidbodyType2D.Dynamic) || (rbb != null && rbb.bodyType == RigidbodyType2D.Dynamic);
                     if (!trigger && !dynamic) continue;
-                    if (a.id > b.id) (a, b) = (b, a);
-                    if (a.bounds.Overlaps2D(b.bounds, trigger ? 0f : Touch)) now[(a, b)] = trigger;
+                    if (!box[i].Overlaps2D(box[j], trigger ? 0f : Touch)) continue;
+                    now[a.id < b.id ? (a, b) : (b, a)] = trigger;
                 }
             foreach (var pair in now)
                 Notify(pair.Key.Item1, pair.Key.Item2, pair.Value, contacts.ContainsKey(pair.Key) ? "Stay" : "Enter");
