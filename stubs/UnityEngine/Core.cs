@@ -77,6 +77,7 @@ namespace UnityEngine
             if (activeSelfFlag == value) return;
             bool was = activeInHierarchy;
             activeSelfFlag = value;
+            Engine.version++;
             if (was != activeInHierarchy) Engine.ActivationChanged(this, !was);
         }
 
@@ -87,6 +88,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(t);
             c.gameObject = this;
             components.Add(c);
+            Engine.version++;
             if (c is MonoBehaviour mb && activeInHierarchy && !Engine.loading) Engine.Awaken(mb);
             return c;
         }
@@ -196,6 +198,7 @@ namespace UnityEngine
             if (parentT != null) parentT.children.Remove(this);
             else Engine.roots.Remove(gameObject);
             parentT = p;
+            Engine.version++;
             if (p != null) p.children.Add(this);
             else if (!gameObject.isPrefab) Engine.roots.Add(gameObject);
             if (worldPositionStays) { position = pos; rotation = rot; }
