@@ -11,13 +11,14 @@ public class MyPaths : MonoBehaviour
     [SerializeField]
     GameObject enemy;
 
-    // Start is called once before the first execution of Update after the MonoBehaviour is created
-    void Start()
+    // Awake runs when the pool makes the enemy, before RoundManager gives it the round's speed
+    void Awake()
     {
         enemyBasics = enemy.GetComponent<EnemyBasics>();
         enemyShoot = enemyParent.GetComponent<EnemyShoot>();
         aiPath = GetComponent<AIPath>();
-        // Max speed is applied once here; later changes to enemySpeed are not pushed to aiPath.
+        // Max speed is applied once here as the default; later changes to enemySpeed are not pushed
+        // to aiPath, and the round's speed set at spawn is kept.
         aiPath.maxSpeed = enemySpeed;
     }
 
