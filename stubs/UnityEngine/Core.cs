@@ -142,7 +142,7 @@ namespace UnityEngine
         internal virtual Component CloneShallow() => (Component)MemberwiseClone();
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
         internal Transform parentT;
@@ -164,7 +164,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public Vector3 lossyScale => parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale);
         public Vector3 position

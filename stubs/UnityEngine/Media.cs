@@ -165,6 +165,6 @@ namespace UnityEngine.U2D
     public class PixelPerfectCamera : Behaviour
     {
         public int assetsPPU = 32;
-        public int refResolutionX = 640, refResolutionY = 360;
+        public int refResolutionY = 360;
     }
 }

@@ -67,7 +67,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public GameObject gameObject => collider.gameObject;
         public ContactPoint2D[] contacts { get; internal set; }
     }
@@ -168,7 +167,7 @@ namespace UnityEngine
             {
                 Bounds x = self.bounds, y = other.bounds;
                 Vector3 mn = Vector3.Max(x.min, y.min), mx = Vector3.Min(x.max, y.max);
-                arg = new Collision2D { collider = other, otherCollider = self, contacts = new[] { new ContactPoint2D { point = (mn + mx) * 0.5f } } };
+                arg = new Collision2D { collider = other, contacts = new[] { new ContactPoint2D { point = (mn + mx) * 0.5f } } };
             }
             string message = (trigger ? "OnTrigger" : "OnCollision") + phase + "2D";
             foreach (GameObject g in targets)
