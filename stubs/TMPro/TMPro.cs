@@ -37,6 +37,7 @@ namespace TMPro
         public void RefreshShownValue()
         {
             if (captionText != null) captionText.text = current >= 0 && current < options.Count ? options[current].text : "";
+            if (placeholder != null) placeholder.enabled = current < 0;
         }
         internal override Component CloneShallow()
         {
