@@ -91,8 +91,9 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             List<Collider2D> all = All();
-            var solids = all.Where(c => !c.isTrigger && c.attachedRigidbody == null).ToList();
-            foreach (Rigidbody2D rb in all.Select(c => c.attachedRigidbody).Where(r => r != null).Distinct().ToList())
+            Rigidbody2D[] body = all.Select(c => c.attachedRigidbody).ToArray();
+            var solids = all.Where((c, i) => !c.isTrigger && body[i] == null).ToList();
+            foreach (Rigidbody2D rb in body.Where(r => r != null).Distinct())
             {
                 if (rb.bodyType == RigidbodyType2D.Static) continue;
                 if (rb.bodyType == RigidbodyType2D.Dynamic)
@@ -102,11 +103,10 @@ namespace UnityEngine
                 }
                 rb.force = Vector2.zero;
                 rb.position += rb.velocity * dt;
-                if (rb.bodyType == RigidbodyType2D.Dynamic) PushOut(rb, all, solids);
+                if (rb.bodyType == RigidbodyType2D.Dynamic) PushOut(rb, all.Where((c, i) => !c.isTrigger && body[i] == rb), solids);
             }
             var now = new Dictionary<(Collider2D, Collider2D), bool>();
             Bounds[] box = all.Select(c => c.bounds).ToArray();
-            Rigidbody2D[] body = all.Select(c => c.attachedRigidbody).ToArray();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
                 {
@@ -127,12 +127,12 @@ namespace UnityEngine
             foreach (var pair in now) contacts[pair.Key] = pair.Value;
         }
 
-        static void PushOut(Rigidbody2D rb, List<Collider2D> all, List<Collider2D> solids)
+        static void PushOut(Rigidbody2D rb, IEnumerable<Collider2D> own, List<Collider2D> solids)
         {
-            foreach (Collider2D own in all.Where(c => !c.isTrigger && c.attachedRigidbody == rb))
+            foreach (Collider2D part in own)
                 foreach (Collider2D wall in solids)
                 {
-                    Bounds a = own.bounds, b = wall.bounds;
+                    Bounds a = part.bounds, b = wall.bounds;
                     if (!a.Overlaps2D(b, 0f)) continue;
                     float left = a.max.x - b.min.x, right = b.max.x - a.min.x, down = a.max.y - b.min.y, up = b.max.y - a.min.y;
                     float mx = left < right ? -left : right, my = down < up ? -down : up;
@@ -173,7 +173,7 @@ namespace UnityEngine
             foreach (GameObject g in targets)
                 if (g.activeInHierarchy)
                     foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToList())
-                        if (mb.live || mb.awoken) Engine.Send(mb, message, arg);
+                        if (mb.awoken) Engine.Send(mb, message, arg);
         }
 
         internal static void Reset() { contacts.Clear(); }
