@@ -64,9 +64,6 @@ public class BackpackPerkStation : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.E))
         {
             TryPurchasePerk();
-            // The prompt is rebuilt after every press, so it changes to "Already Purchased" once
-            // the perk is recorded.
-            UpdatePrompt();
         }
     }
 
@@ -113,6 +110,7 @@ public class BackpackPerkStation : MonoBehaviour
 
         // Mark as purchased in PerkManager
         PerkManager.Instance.AddPerk(perkId);
+        UpdatePrompt();
     }
 
     /// <summary>

@@ -35,9 +35,6 @@ public class BuyStation : MonoBehaviour
         if (playerInRange && Input.GetKeyDown(KeyCode.E))
         {
             TryPurchase();
-            // Rebuilding the prompt after the purchase attempt replaces any message TryPurchase
-            // just showed.
-            UpdatePromptText();
         }
     }
 
@@ -133,6 +130,7 @@ public class BuyStation : MonoBehaviour
                     break;
             }
         }
+        UpdatePromptText();
     }
 
     private void UpdatePromptText()

@@ -179,6 +179,14 @@ public class EnemyHealth : MonoBehaviour
             EnemyPool.Instance.SpawnFromPool(perkTag, transform.position, Quaternion.identity);
         }
 
+        // An enemy with an AILogicManager spawns its corpse and goes back to its pool there.
+        AILogicManager logic = GetComponentInParent<AILogicManager>();
+        if (logic != null)
+        {
+            logic.OnEnemyDeath();
+            return;
+        }
+
         // Spawn corpse from pool first, then deactivate
         EnemyPool.Instance.SpawnFromPool(deadBodyTag, transform.position, transform.rotation);
         

@@ -59,9 +59,6 @@ public class FirepowerPerkStation : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.E))
         {
             TryPurchasePerk();
-            // Refreshes the prompt after any attempt, which replaces the "Not Enough Money"
-            // message in the same frame.
-            UpdatePrompt();
         }
     }
 
@@ -92,6 +89,7 @@ public class FirepowerPerkStation : MonoBehaviour
         shooting.ApplyReloadSpeedPerk(fireRateMultiplier);
 
         PerkManager.Instance.AddPerk(perkId);
+        UpdatePrompt();
     }
 
     private void UpdatePrompt()

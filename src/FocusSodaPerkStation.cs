@@ -66,8 +66,6 @@ public class FocusSodaPerkStation : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.E))
         {
             TryPurchasePerk();
-            // Refreshes the prompt so it switches to the already-purchased text after a buy.
-            UpdatePrompt();
         }
     }
 
@@ -95,6 +93,7 @@ public class FocusSodaPerkStation : MonoBehaviour
         cameraFollow.ApplyFocusSodaPerk();
         // The perk is recorded last; once it is, HasPerk blocks any second purchase.
         PerkManager.Instance.AddPerk(perkId);
+        UpdatePrompt();
     }
 
     void UpdatePrompt()

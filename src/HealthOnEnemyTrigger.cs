@@ -123,7 +123,7 @@ public class HealthOnEnemyTrigger : MonoBehaviour
 
     void OnTriggerExit2D(Collider2D other)
     {
-        if (other.CompareTag("Enemy") || other.CompareTag("Enemy2"))
+        if (other.CompareTag("Enemy"))
         {
             // Any enemy leaving clears the flag, even if others are still in the zone.
             enemyInZone = false;

@@ -56,7 +56,6 @@ public class RegenStewPerkStation : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.E))
         {
             TryPurchasePerk();
-            UpdatePrompt();
         }
     }
 
@@ -87,6 +86,7 @@ public class RegenStewPerkStation : MonoBehaviour
 
         playerHealth.ApplyRegenStewPerk();
         PerkManager.Instance.AddPerk(perkId);
+        UpdatePrompt();
     }
 
     private void UpdatePrompt()

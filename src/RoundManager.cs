@@ -364,7 +364,7 @@ public class RoundManager : MonoBehaviour
         activeEnemies.Add(enemy);
 
         // Health scaling
-        float baseHealth = 10 + (currentRound - 1) * ((753 - 10) / (18 - 1));
+        float baseHealth = 10 + (currentRound - 1) * ((753 - 10) / (18 - 1f));
         if (poolTag == "AlienRed")
         {
             baseHealth *= 2f;

@@ -58,9 +58,6 @@ public class StaminaPerkStation : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.E))
         {
             TryPurchasePerk();
-            // Refreshing after each press switches the prompt to the purchased message once the
-            // perk is owned.
-            UpdatePrompt();
         }
     }
 
@@ -87,6 +84,7 @@ public class StaminaPerkStation : MonoBehaviour
         playerPhysics.ApplyStaminaPerk(maxStaminaMultiplier, rechargeRateMultiplier);
         // Recording the perk is what blocks a second purchase through HasPerk.
         PerkManager.Instance.AddPerk(perkId);
+        UpdatePrompt();
     }
 
     private void UpdatePrompt()

@@ -236,4 +236,21 @@ public class PickupTests : GameTest
         Assert.DoesNotContain(barrier.transform, TargetManager.Barriers);
         Assert.Equal(open, Length(), 3);
     }
+
+    [Fact]
+    public void Barrier_AZombieKeepsTakingItDownAfterASlimeBallHasPassed()
+    {
+        Player.GetComponent<BarrierBuilder>().woodCount = 10;
+        Do("mouse", "3", "0");
+        Do("hold", "space", "0.1");
+        var health = Live("Barrier(Clone)").Single().GetComponent<HealthOnEnemyTrigger>();
+        Do("spawn", "Zombie", "2", "0");
+        Do("wait", "0.6");
+        GameObject ball = EnemyProjectilePool.Instance.Spawn(new Vector3(1.8f, 0.8f), Quaternion.identity);
+        Do("wait", "0.1");
+        Assert.Equal(40, health.health);       // a tick, then the ball's 50
+        ball.transform.position = new Vector3(1.8f, 6);
+        Do("wait", "0.5");
+        Assert.Equal(30, health.health);
+    }
 }

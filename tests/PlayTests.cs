@@ -116,9 +116,27 @@ public class PlayTests : GameTest
         for (int i = 0; i < 300 && (two = Active("Zombie(Clone)", "Alien(Clone)")).Length < 2; i++) EngineHost.Frame();
         Assert.All(two, e => Assert.InRange(e.transform.position.x, 14f, 16f));
         var health = enemy.GetComponentInChildren<EnemyHealth>();
-        Assert.InRange((float)Field(health, "enHealth").GetValue(health), 311 * 0.85f, 311 * 1.15f); // 10 + 7 x 43, ± 15 %
+        Assert.InRange((float)Field(health, "enHealth").GetValue(health), 316.94f * 0.85f, 316.94f * 1.15f); // 10 + 7 x 743 / 17, ± 15 %
         EngineHost.Run(0.2f);
         Assert.InRange(enemy.GetComponent<AIPath>().maxSpeed, 4.2f, 4.4f); // 3 + 4 x 0.3 + 1 x 0.1, ± 0.1, while it walks
+    }
+
+    [Fact]
+    public void Rounds_BaseHealthClimbsFrom10AtRoundOneTo753AtRound18()
+    {
+        RoundManager rounds = RoundManager.Instance;
+        MethodInfo spawn = typeof(RoundManager).GetMethod("SpawnEnemy", BindingFlags.Instance | BindingFlags.NonPublic);
+        float HealthAt(int round)
+        {
+            Field(rounds, "currentRound").SetValue(rounds, round);
+            Random.InitState(3);                          // the same ±15 % each time
+            spawn.Invoke(rounds, new object[] { "Zombie", 1f, Player.transform });
+            var health = ((System.Collections.Generic.List<GameObject>)Field(rounds, "activeEnemies").GetValue(rounds)).Last().GetComponentInChildren<EnemyHealth>();
+            return (float)Field(health, "enHealth").GetValue(health);
+        }
+        float one = HealthAt(1) / 10;
+        Assert.Equal(53.706f, HealthAt(2) / one, 2);
+        Assert.Equal(753f, HealthAt(18) / one, 2);
     }
 
     [Fact]

@@ -42,7 +42,7 @@ public class StationTests : GameTest
         Do("press", "e");
         Assert.Equal("900", TextOf("BankText"));
         Assert.False(Player.GetComponent<WeaponWheel>().submacgunUnlocked);
-        Assert.Equal("Press E to Buy Submac - $1000", Prompt);
+        Assert.Equal("Not Enough Money", Prompt);
 
         Bank.currentBank = 1900;
         Do("press", "e");
@@ -55,7 +55,7 @@ public class StationTests : GameTest
         Bank.currentBank = 400;
         Do("press", "e");
         Assert.Equal(("400", left), (TextOf("BankText"), TextOf("AmmoText")));
-        Assert.Equal("Press E to Buy Ammo - $500", Prompt);
+        Assert.Equal("Not Enough Money", Prompt);
     }
 
     [Fact]
@@ -107,7 +107,7 @@ public class StationTests : GameTest
         Assert.Equal($"Press E to buy {perk} - ${price}", Prompt);
 
         Do("press", "e");       // 1000 is too little for every perk
-        Assert.Equal("1000", TextOf("BankText"));
+        Assert.Equal(("1000", "Not Enough Money"), (TextOf("BankText"), Prompt));
 
         for (int i = 0; i < 2; i++)
         {

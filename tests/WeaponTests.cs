@@ -202,7 +202,10 @@ public class WeaponTests : GameTest
         Assert.Equal("1130", TextOf("BankText"));
         Assert.Equal("Kills: 1", TextOf("KillsText"));
         Assert.False(zombie.activeSelf);
-        Assert.Contains(Active("DeadBody(Clone)"), b => Vector2.Distance(b.transform.position, health.transform.position) < 0.01f);
+        GameObject body = Assert.Single(Active("DeadBody2(Clone)").Concat(Active("DeadBody(Clone)")));
+        Assert.Equal(health.transform.position, body.transform.position);
+        for (int i = 0; i < 10; i++) Zombie(-14 + i, -10);   // it went back to the pool of ten: none added
+        Assert.Equal(10, EngineHost.SceneObjects().Count(g => g.name == "Zombie(Clone)"));
     }
 
     [Fact]

@@ -129,7 +129,7 @@ namespace UnityEngine
             found.AddRange(t.gameObject.components.Where(c => !c.destroyed).OfType<T>());
             foreach (Transform child in t.children.ToArray()) Collect(child, includeInactive, found);
         }
-        internal T GetComponentInParent<T>() where T : Component
+        public T GetComponentInParent<T>() where T : Component
         {
             for (Transform t = transform; t != null; t = t.parent)
             {
