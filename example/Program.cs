@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -19,7 +20,7 @@ public static class Program
         Scenes.Register();
         EngineHost.LoadScene("MainMenu");
         EngineHost.Frame();
-        Console.WriteLine("Commands: wait S, press KEY, hold KEY S, mouse X Y, click N, scroll D, ui NAME, select NAME I, slide NAME V, spawn TAG X Y, scene NAME, status, quit");
+        Console.WriteLine("Commands: wait S, press KEY, hold KEY+KEY S, mouse X Y, click N, scroll D, ui NAME, select NAME I, slide NAME V, spawn TAG X Y, scene NAME, status, show NAME, quit");
         string line;
         while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
         {
@@ -47,9 +48,10 @@ public static class Program
             case "wait": EngineHost.Run(F(w[1])); break;
             case "press": Tap(Key(w[1])); break;
             case "hold":
-                Input.SetKey(Key(w[1]), true);
+                KeyCode[] keys = w[1].Split('+').Select(Key).ToArray();
+                foreach (KeyCode k in keys) Input.SetKey(k, true);
                 EngineHost.Run(F(w[2]));
-                Input.SetKey(Key(w[1]), false);
+                foreach (KeyCode k in keys) Input.SetKey(k, false);
                 EngineHost.Frame();
                 break;
             case "mouse": Input.SetMousePosition(Camera.main.WorldToScreenPoint(new Vector3(F(w[1]), F(w[2]), 0))); break;
@@ -58,7 +60,8 @@ public static class Program
             case "ui":
                 GameObject target = Named(w[1]);
                 if (target.GetComponent<Button>() is Button b) b.onClick.Invoke();
-                else target.GetComponent<IPointerClickHandler>().OnPointerClick(new PointerEventData { position = target.transform.position });
+                else if (target.GetComponent<IPointerClickHandler>() is IPointerClickHandler h) h.OnPointerClick(new PointerEventData { position = target.transform.position });
+                else throw new ArgumentException("nothing to click on " + w[1]);
                 EngineHost.Frame();
                 break;
             case "select": Named(w[1]).GetComponent<TMP_Dropdown>().value = int.Parse(w[2]); EngineHost.Frame(); break;
@@ -66,6 +69,7 @@ public static class Program
             case "spawn": EnemyPool.Instance.SpawnFromPool(w[1], new Vector3(F(w[2]), F(w[3]), 0), Quaternion.identity); break;
             case "scene": EngineHost.LoadScene(w[1]); EngineHost.Frame(); break;
             case "status": return Status();
+            case "show": return string.Concat(EngineHost.SceneObjects().Where(g => g.name == w[1] && g.activeInHierarchy).Select(Show));
             default: throw new ArgumentException(w[0]);
         }
         return "";
@@ -90,9 +94,25 @@ public static class Program
             s.Append($"WeaponIcon: {i.sprite?.name}\n");
         var sounds = live.SelectMany(g => g.GetComponents<AudioSource>()).SelectMany(a => a.Playing.Select(c => a.volume < 1f ? $"{c.name} (volume {a.volume:F2})" : c.name));
         s.Append("Sounds: " + string.Join(", ", sounds) + "\n");
+        foreach (AudioMixer mixer in EngineHost.SceneObjects().Select(g => g.GetComponent<OptionsController>()).Where(o => o != null && o.audioMixer != null).Select(o => o.audioMixer).Distinct())
+        {
+            var held = new[] { "MusicVolume", "SFXVolume", "EnvironmentVolume" }.Where(p => mixer.GetFloat(p, out _));
+            s.Append("Mixer: " + string.Join(", ", held.Select(p => { mixer.GetFloat(p, out float db); return $"{p} {db:F2} dB"; })) + "\n");
+        }
         GameObject player = GameObject.FindGameObjectWithTag("Player");
         if (player != null)
             s.Append($"Player: {(Vector2)player.transform.position} health {player.GetComponent<PlayerHealth>().health:F0} stamina {player.GetComponent<PlayerPhysics>().stamina:F0} view {Camera.main.ViewHeight:F1}\n");
         return s.ToString();
+    }
+
+    // Where an object stands and what it draws: its SpriteRenderer's sprite or its Image's.
+    static string Show(GameObject g)
+    {
+        var renderer = g.GetComponent<SpriteRenderer>();
+        var image = g.GetComponent<Image>();
+        Vector3 p = g.transform.position, up = g.transform.up;
+        double angle = (Math.Round(Mathf.Atan2(-up.x, up.y) * Mathf.Rad2Deg, 1) + 360) % 360;
+        bool hidden = renderer != null ? !renderer.enabled : image != null && !image.enabled;
+        return $"{g.name}: ({p.x:F2}, {p.y:F2}) angle {angle:F1} sprite {(renderer != null ? renderer.sprite : image?.sprite)?.name}{(hidden ? " hidden" : "")}\n";
     }
 }

@@ -11,12 +11,6 @@ public class MenuTests : GameTest
 {
     public MenuTests() : base("MainMenu") { }
 
-    static float Db(string parameter)
-    {
-        Assert.True(Get<OptionsController>("OptionsPanel").audioMixer.GetFloat(parameter, out float db), parameter + " not set");
-        return db;
-    }
-
     // Job 1: Options swaps the panels, Quit quits, the menu resets the time scale and Play starts the game.
     [Fact]
     public void MenuButtons_OpenOptionsQuitAndPlay()
@@ -25,6 +19,7 @@ public class MenuTests : GameTest
         Assert.True(Named("OptionsPanel").activeSelf);
         Assert.False(Named("MenuPanel").activeSelf);
 
+        Assert.Throws<System.ArgumentException>(() => Do("ui", "Background"));   // nothing to click: "? ui Background"
         Do("scene", "MainMenu");
         Do("ui", "QuitButton");
         Assert.True(EngineHost.QuitRequested);
@@ -69,8 +64,7 @@ public class MenuTests : GameTest
         Assert.Equal(FullScreenMode.Windowed, Screen.fullScreenMode);
         Assert.Equal(60, Application.targetFrameRate);
         Assert.Equal(0, QualitySettings.vSyncCount);
-        Assert.Equal(-6.02f, Db("MusicVolume"), 0.01f);
-        Assert.Equal(0f, Db("SFXVolume"), 0.001f);
+        Assert.Contains("Mixer: MusicVolume -6.02 dB, SFXVolume 0.00 dB, EnvironmentVolume 0.00 dB\n", Do("status"));
 
         PlayerPrefs.Reload();
         Assert.Equal(new[] { 0, 0, 1, 0 }, new[] { "ResolutionIndex", "WindowModeIndex", "FPSIndex", "VSyncIndex" }.Select(k => PlayerPrefs.GetInt(k, -9)));
@@ -114,8 +108,7 @@ public class MenuTests : GameTest
         Assert.Equal(FullScreenMode.ExclusiveFullScreen, Screen.fullScreenMode);
         Assert.Equal(144, Application.targetFrameRate);
         Assert.Equal(0, QualitySettings.vSyncCount);
-        Assert.Equal(-80f, Db("SFXVolume"));
-        Assert.Equal(-12.04f, Db("MusicVolume"), 0.01f);
+        Assert.Contains("Mixer: MusicVolume -12.04 dB, SFXVolume -80.00 dB, EnvironmentVolume 0.00 dB\n", Do("status"));
     }
 
     // Back shows the applied settings at once, not the unapplied choice, and swaps panels a frame later.

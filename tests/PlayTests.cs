@@ -23,9 +23,7 @@ public class PlayTests : GameTest
     {
         Do("mouse", "5", "0");
         Do("hold", "d", "0.5");                           // walking: 5 units a second
-        Input.SetKey(KeyCode.LeftShift, true);
-        Do("hold", "d", "0.5");                           // sprinting toward the facing: 8 a second, 25 stamina a second
-        Input.SetKey(KeyCode.LeftShift, false);
+        Do("hold", "shift+d", "0.5");                     // sprinting toward the facing: 8 a second, 25 stamina a second
         Vector3 p = Player.transform.position;
         Assert.InRange(p.x, 6.2f, 6.8f);
         Assert.Equal(0f, p.y, 3);
@@ -186,6 +184,8 @@ public class PlayTests : GameTest
         GameObject barrier = BarrierPool.Instance.GetBarrier(new Vector3(-16, -8, 0), Quaternion.identity);
         EngineHost.Run(0.6f);                              // player 20 away, barrier 4
         Assert.Equal(barrier.transform.position, ai.destination);
+        EngineHost.Run(3f);                                // walks up to it and takes it down
+        Assert.True(barrier.GetComponent<HealthOnEnemyTrigger>().health < 100);
         Player.transform.position = new Vector3(18, 13, 0); // over 35 away
         EngineHost.Run(0.6f);
         Assert.Equal(Player.transform.position, ai.destination);

@@ -151,12 +151,14 @@ public class WorldTests : GameTest
         WalkTo(15, -9);
         Do("wait", "2.6");
         Assert.Contains("ocean_waves (volume 0.60)", Do("status"));
-        var segments = Enumerable.Range(0, 5).Select(i => Named("Segment" + i).transform).ToList();
-        var ys = segments.Select(s => s.localPosition.y).ToList();
-        Do("wait", "0.2");
-        Assert.All(segments, s => Assert.InRange(s.localPosition.y, -0.8f, 0.8f));
-        Assert.NotEqual(ys, segments.Select(s => s.localPosition.y).ToList());
-        Assert.True(ys.Distinct().Count() > 1);
+        // "Segment2: (13.80, 13.80) angle 15.0 sprite Segment2": the heights, the chain standing at y 13
+        float[] Heights() => Enumerable.Range(0, 5).Select(i => float.Parse(Do("show", "Segment" + i).Split(", ", 2)[1].Split(')')[0], System.Globalization.CultureInfo.InvariantCulture) - 13f).ToArray();
+        float[] ys = Heights();
+        Assert.All(ys, y => Assert.InRange(y, 0f, 0.81f));                   // up to the wave height, 0.8, to two decimals
+        Assert.True(ys.Distinct().Count() >= 3);         // neighbours at different heights, but for a pair the crest passes between
+        Do("wait", "0.05");
+        float[] later = Heights();
+        Assert.NotEqual(Array.IndexOf(ys, ys.Max()), Array.IndexOf(later, later.Max()));   // the crest moves on
     }
 
     [Fact]
