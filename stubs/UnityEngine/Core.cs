@@ -48,7 +48,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] types) : this(name, true, types) { }
         internal GameObject(string name, bool inScene, Type[] types)
         {

@@ -8,16 +8,16 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float orthographicSize = 5f;
         public static Camera main => GameObject.FindGameObjectsWithTag("MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null);
 
-        // With a PixelPerfectCamera the view follows its pixels per unit, so a lower PPU shows more.
+        // With a PixelPerfectCamera the view is 360 pixels high at its pixels per unit, so a lower PPU
+        // shows more; without one it is 10 units high.
         float HalfHeight
         {
             get
             {
                 var ppc = GetComponent<U2D.PixelPerfectCamera>();
-                return ppc != null && ppc.assetsPPU > 0 ? ppc.refResolutionY / (2f * ppc.assetsPPU) : orthographicSize;
+                return ppc != null && ppc.assetsPPU > 0 ? 180f / ppc.assetsPPU : 5f;
             }
         }
         public float ViewHeight => HalfHeight * 2f;
@@ -70,7 +70,7 @@ namespace UnityEngine
         public string entryState = "Idle";
         string state;
         float stateTime;
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        Dictionary<string, float> floats = new Dictionary<string, float>();
 
         public string CurrentState => state ?? entryState;
         public void SetFloat(string name, float value) { floats[name] = value; }
@@ -94,7 +94,7 @@ namespace UnityEngine
         {
             var a = (Animator)base.CloneShallow();
             a.clipLengths = new Dictionary<string, float>(clipLengths);
-            typeof(Animator).GetField("floats", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(a, new Dictionary<string, float>());
+            a.floats = new Dictionary<string, float>();
             return a;
         }
     }
@@ -114,7 +114,7 @@ namespace UnityEngine
         }
     }
 
-    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+    public enum AudioRolloffMode { Logarithmic }
 
     /// <summary>Plays for the clip's length over the pitch, on unscaled time.</summary>
     public class AudioSource : Behaviour
@@ -165,6 +165,5 @@ namespace UnityEngine.U2D
     public class PixelPerfectCamera : Behaviour
     {
         public int assetsPPU = 32;
-        public int refResolutionY = 360;
     }
 }

@@ -7,16 +7,13 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum ForceMode2D { Force, Impulse }
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 
     public class Rigidbody2D : Component
     {
-        public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
         public Vector2 velocity;
         public float mass = 1f;
         public float drag;
         internal Vector2 force;
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
         public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force)
         {
@@ -95,15 +92,11 @@ namespace UnityEngine
             var solids = all.Where((c, i) => !c.isTrigger && body[i] == null).ToList();
             foreach (Rigidbody2D rb in body.Where(r => r != null).Distinct())
             {
-                if (rb.bodyType == RigidbodyType2D.Static) continue;
-                if (rb.bodyType == RigidbodyType2D.Dynamic)
-                {
-                    rb.velocity += rb.force / rb.mass * dt;
-                    rb.velocity *= 1f / (1f + rb.drag * dt);
-                }
+                rb.velocity += rb.force / rb.mass * dt;
+                rb.velocity *= 1f / (1f + rb.drag * dt);
                 rb.force = Vector2.zero;
                 rb.position += rb.velocity * dt;
-                if (rb.bodyType == RigidbodyType2D.Dynamic) PushOut(rb, all.Where((c, i) => !c.isTrigger && body[i] == rb), solids);
+                PushOut(rb, all.Where((c, i) => !c.isTrigger && body[i] == rb), solids);
             }
             var now = new Dictionary<(Collider2D, Collider2D), bool>();
             Bounds[] box = all.Select(c => c.bounds).ToArray();
@@ -114,8 +107,6 @@ namespace UnityEngine
                     if ((ra == null && rbb == null) || ra == rbb) continue;
                     Collider2D a = all[i], b = all[j];
                     bool trigger = a.isTrigger || b.isTrigger;
-                    bool dynamic = (ra != null && ra.bodyType == RigidbodyType2D.Dynamic) || (rbb != null && rbb.bodyType == RigidbodyType2D.Dynamic);
-                    if (!trigger && !dynamic) continue;
                     if (!box[i].Overlaps2D(box[j], trigger ? 0f : Touch)) continue;
                     now[a.id < b.id ? (a, b) : (b, a)] = trigger;
                 }

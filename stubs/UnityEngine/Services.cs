@@ -15,7 +15,7 @@ namespace UnityEngine
         public static double timeAsDouble { get; private set; }
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
         internal static float fixedAccumulator;
@@ -36,8 +36,8 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Space, Return, Escape, LeftShift, UpArrow, DownArrow, LeftArrow, RightArrow, F, F5, A, C, D, E, R, S, W,
-        Mouse0 = 323, Mouse1, Mouse2
+        None, Space, LeftShift, LeftArrow, RightArrow, F, F5, A, C, D, E, R, S, W,
+        Mouse0 = 323, Mouse1
     }
 
     public static class Input
@@ -93,12 +93,11 @@ namespace UnityEngine
         }
     }
 
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
+    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, Windowed }
 
     public struct Resolution
     {
         public int width, height, refreshRate;
-        public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
     }
 
     public static class Screen

@@ -39,9 +39,8 @@ namespace UnityEngine.UI
 
     public class Slider : Behaviour
     {
-        public float minValue = 0f, maxValue = 1f;
         float current = 1f;
-        public float value { get => current; set => current = Mathf.Clamp(value, minValue, maxValue); }
+        public float value { get => current; set => current = Mathf.Clamp01(value); }
     }
 
     public class Image : Behaviour
