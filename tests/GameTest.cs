@@ -1,8 +1,10 @@
 // Shared start for the tests: each test loads a scene as the example builds it and drives it with
 // the example's typed commands through the stand-in's input and frame loop.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -28,6 +30,20 @@ public abstract class GameTest
     protected static T Get<T>(string name) => Named(name).GetComponent<T>();
     protected static GameObject Player => GameObject.FindGameObjectWithTag("Player");
     protected static string TextOf(string name) => Get<TMPro.TMP_Text>(name).text;
+    protected static GameObject[] Active(params string[] names) => EngineHost.SceneObjects().Where(g => names.Contains(g.name) && g.activeInHierarchy).ToArray();
+    protected static Bank Bank => Player.GetComponent<Bank>();
+    protected static string Prompt => Get<TMPro.TMP_Text>("PromptText").enabled ? TextOf("PromptText") : "";
+    protected static string Icon => Get<UnityEngine.UI.Image>("WeaponIcon").sprite?.name;
+    protected static string S(float v) => v.ToString(CultureInfo.InvariantCulture);
+
+    // A private field's value; fields are set through Scenes.Set, as the example's scenes do.
+    protected static object Field(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+
+    protected static GameObject Zombie(float x, float y)
+    {
+        Do("spawn", "Zombie", S(x), S(y));
+        return Active("Zombie(Clone)").First(g => g.transform.position == new Vector3(x, y, 0));
+    }
 
     // Walks the player with WASD, one frame at a time, until it stands near the point.
     protected static void WalkTo(float x, float y, float seconds = 10f)

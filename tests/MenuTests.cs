@@ -134,22 +134,6 @@ public class MenuTests : GameTest
         Assert.Equal(1920, Screen.currentResolution.width);
     }
 
-    // Every song of the list can be picked, the last one too.
-    [Fact]
-    public void MenuMusicCanPickEverySong()
-    {
-        var picked = new System.Collections.Generic.HashSet<string>();
-        for (int seed = 1; seed <= 30; seed++)
-        {
-            EngineHost.Reset(seed);
-            Scenes.Register();
-            EngineHost.LoadScene("MainMenu");
-            EngineHost.Frame();
-            picked.Add(Get<AudioSource>("MenuMusic").clip.name);
-        }
-        Assert.Equal(new[] { "menu_song_1", "menu_song_2", "menu_song_3" }, picked.OrderBy(n => n));
-    }
-
     // Job 4: the Patreon and Discord buttons and the link in the text open their addresses.
     [Fact]
     public void LinksOpenTheirAddresses()

@@ -1,6 +1,5 @@
 // Jobs 16–18: ground perks, the mystery box, wood and barriers in SampleScene.
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using Pathfinding;
 using UnityEngine;
@@ -8,12 +7,7 @@ using Xunit;
 
 public class PickupTests : GameTest
 {
-    static string Prompt => Get<TMPro.TMP_Text>("PromptText").enabled ? TextOf("PromptText") : "";
-    static string Icon => Get<UnityEngine.UI.Image>("WeaponIcon").sprite?.name;
-    static Bank Bank => Player.GetComponent<Bank>();
     static MysteryBox Box => Get<MysteryBox>("MysteryBox");
-    static List<GameObject> Live(string name) => EngineHost.SceneObjects().Where(g => g.name == name && g.activeInHierarchy).ToList();
-    static string S(float v) => v.ToString(CultureInfo.InvariantCulture);
 
     static void SpawnAtPlayer(string tag)
     {
@@ -163,9 +157,9 @@ public class PickupTests : GameTest
     [Fact]
     public void Barrier_BuiltFromWoodPickedUpAtSpawnPoints()
     {
-        var wood = Live("Wood(Clone)").Single();
+        var wood = Active("Wood(Clone)").Single();
         Vector3 w = wood.transform.position;
-        Assert.Contains(w, Live("WoodPoint").Select(g => g.transform.position));
+        Assert.Contains(w, Active("WoodPoint").Select(g => g.transform.position));
         Player.GetComponent<BarrierBuilder>().woodCount = 9;
         WalkTo(w.x, 0); WalkTo(w.x, w.y);
         Assert.False(wood.activeSelf);
@@ -175,12 +169,12 @@ public class PickupTests : GameTest
         Do("mouse", S(p.x + 3), S(p.y));
         Input.SetKey(KeyCode.Space, true);
         EngineHost.Run(0.3f);
-        Assert.Single(Live("BarrierPreview"));
+        Assert.Single(Active("BarrierPreview"));
         Input.SetKey(KeyCode.Space, false);
         EngineHost.Frame();
         EngineHost.Frame();
-        Assert.Empty(Live("BarrierPreview"));
-        var barrier = Live("Barrier(Clone)").Single();
+        Assert.Empty(Active("BarrierPreview"));
+        var barrier = Active("Barrier(Clone)").Single();
         Vector3 ahead = barrier.transform.position - p;   // spawnDistance 1 toward the mouse
         Assert.True(Mathf.Abs(ahead.magnitude - 1) < 0.01f && ahead.x > 0.95f, $"barrier at {ahead}");
         Assert.Contains(barrier.transform, TargetManager.Barriers);
@@ -192,14 +186,14 @@ public class PickupTests : GameTest
     {
         RoundManager.Instance.Set("maxWoodSpawnedPerRound", 3);
         for (int i = 0; i < 4; i++) WoodSpawner.Instance.BeginRoundFill();   // RoundManager's call at a round start
-        var woods = Live("Wood(Clone)").Select(g => g.transform.position).ToList();
+        var woods = Active("Wood(Clone)").Select(g => g.transform.position).ToList();
         Assert.Equal(3, woods.Distinct().Count());
-        Assert.All(woods, w => Assert.Contains(w, Live("WoodPoint").Select(g => g.transform.position)));
+        Assert.All(woods, w => Assert.Contains(w, Active("WoodPoint").Select(g => g.transform.position)));
 
         foreach (var w in woods.Where(w => w.x > -8 && w.x < 10).Take(1)) { WalkTo(w.x, 0); WalkTo(w.x, w.y); }
         Assert.Equal("1", TextOf("WoodText"));
         WoodSpawner.Instance.BeginRoundFill();  // the allowance is spent: nothing new
-        Assert.Equal(2, Live("Wood(Clone)").Count);
+        Assert.Equal(2, Active("Wood(Clone)").Length);
     }
 
     [Fact]
@@ -215,7 +209,7 @@ public class PickupTests : GameTest
         Player.GetComponent<BarrierBuilder>().woodCount = 10;
         Do("mouse", "3", "0");
         Do("hold", "space", "0.1");
-        var barrier = Live("Barrier(Clone)").Single();
+        var barrier = Active("Barrier(Clone)").Single();
         var health = barrier.GetComponent<HealthOnEnemyTrigger>();
         string State() => string.Join(",", new[] { health.fullHealthSprite, health.midHealthSprite, health.lowHealthSprite }.Where(g => g.activeSelf).Select(g => g.name));
         Assert.Equal((100, "BarrierFull"), (health.health, State()));
@@ -243,7 +237,7 @@ public class PickupTests : GameTest
         Player.GetComponent<BarrierBuilder>().woodCount = 10;
         Do("mouse", "3", "0");
         Do("hold", "space", "0.1");
-        var health = Live("Barrier(Clone)").Single().GetComponent<HealthOnEnemyTrigger>();
+        var health = Active("Barrier(Clone)").Single().GetComponent<HealthOnEnemyTrigger>();
         Do("spawn", "Zombie", "2", "0");
         Do("wait", "0.6");
         GameObject ball = EnemyProjectilePool.Instance.Spawn(new Vector3(1.8f, 0.8f), Quaternion.identity);

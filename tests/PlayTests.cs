@@ -1,5 +1,4 @@
 // Jobs 6, 7, 8 and 12 of shared/JOBS.md in SampleScene: moving, rounds, chasing and the HUD.
-using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Pathfinding;
@@ -9,14 +8,6 @@ using Xunit;
 
 public class PlayTests : GameTest
 {
-    static GameObject[] Active(params string[] names) => EngineHost.SceneObjects().Where(g => names.Contains(g.name) && g.activeInHierarchy).ToArray();
-    static FieldInfo Field(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
-    static string S(float v) => v.ToString(CultureInfo.InvariantCulture);
-    static GameObject Zombie(float x, float y)
-    {
-        Do("spawn", "Zombie", S(x), S(y));
-        return Active("Zombie(Clone)").First(g => g.transform.position == new Vector3(x, y, 0));
-    }
 
     [Fact]
     public void Job6_WasdMovesAndSprintSpendsStamina_PlayerFacesTheMouse_CameraFollowsAndSways()
@@ -102,7 +93,7 @@ public class PlayTests : GameTest
         Assert.Equal(Color.green, Get<TMP_Text>("RoundText").color);
 
         // In the pause: on to round 8, and the player into the back room
-        Field(rounds, "currentRound").SetValue(rounds, 7);
+        rounds.Set("currentRound", 7);
         Player.transform.position = new Vector3(15, 0, 0);
         EngineHost.Run(0.2f);
         Assert.Equal(2, Get<SpawnZone>("ZoneRoom").GetActiveSpawnPoints().Length);
@@ -114,7 +105,7 @@ public class PlayTests : GameTest
         for (int i = 0; i < 300 && (two = Active("Zombie(Clone)", "Alien(Clone)")).Length < 2; i++) EngineHost.Frame();
         Assert.All(two, e => Assert.InRange(e.transform.position.x, 14f, 16f));
         var health = enemy.GetComponentInChildren<EnemyHealth>();
-        Assert.InRange((float)Field(health, "enHealth").GetValue(health), 316.94f * 0.85f, 316.94f * 1.15f); // 10 + 7 x 743 / 17, ± 15 %
+        Assert.InRange((float)Field(health, "enHealth"), 316.94f * 0.85f, 316.94f * 1.15f); // 10 + 7 x 743 / 17, ± 15 %
         EngineHost.Run(0.2f);
         Assert.InRange(enemy.GetComponent<AIPath>().maxSpeed, 4.2f, 4.4f); // 3 + 4 x 0.3 + 1 x 0.1, ± 0.1, while it walks
     }
@@ -126,11 +117,11 @@ public class PlayTests : GameTest
         MethodInfo spawn = typeof(RoundManager).GetMethod("SpawnEnemy", BindingFlags.Instance | BindingFlags.NonPublic);
         float HealthAt(int round)
         {
-            Field(rounds, "currentRound").SetValue(rounds, round);
+            rounds.Set("currentRound", round);
             Random.InitState(3);                          // the same ±15 % each time
             spawn.Invoke(rounds, new object[] { "Zombie", 1f, Player.transform });
-            var health = ((System.Collections.Generic.List<GameObject>)Field(rounds, "activeEnemies").GetValue(rounds)).Last().GetComponentInChildren<EnemyHealth>();
-            return (float)Field(health, "enHealth").GetValue(health);
+            var health = ((System.Collections.Generic.List<GameObject>)Field(rounds, "activeEnemies")).Last().GetComponentInChildren<EnemyHealth>();
+            return (float)Field(health, "enHealth");
         }
         float one = HealthAt(1) / 10;
         Assert.Equal(53.706f, HealthAt(2) / one, 2);

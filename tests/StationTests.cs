@@ -5,11 +5,8 @@ using Xunit;
 
 public class StationTests : GameTest
 {
-    static Bank Bank => Player.GetComponent<Bank>();
     static Shooting Gun => Player.GetComponent<Shooting>();
-    static string Prompt => Get<TMPro.TMP_Text>("PromptText").enabled ? TextOf("PromptText") : "";
-    static string Icon => Get<UnityEngine.UI.Image>("WeaponIcon").sprite?.name;
-    static bool Exists(string name) => System.Linq.Enumerable.Any(EngineHost.SceneObjects(), g => g.name == name && g.activeInHierarchy);
+    static bool Exists(string name) => Active(name).Length > 0;
     static bool PathIntoBackRoom() => !Get<Seeker>("Chaser").StartPath(new Vector3(5, 0), new Vector3(15, 0)).error;
 
     static void ToBuyStation() { WalkTo(-1.5f, 2); WalkTo(-1.5f, 11.5f); WalkTo(0, 11.5f); }

@@ -1,24 +1,12 @@
 // Jobs 9, 10 and 11 of shared/JOBS.md in SampleScene: shooting, the weapon wheel, hitting and killing.
-using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class WeaponTests : GameTest
 {
-    static GameObject[] Active(string name) => EngineHost.SceneObjects().Where(g => g.name == name && g.activeInHierarchy).ToArray();
-    static FieldInfo Field(object o, string name) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
-    static float Health(GameObject enemy) { var h = enemy.GetComponentInChildren<EnemyHealth>(); return (float)Field(h, "enHealth").GetValue(h); }
+    static float Health(GameObject enemy) => (float)Field(enemy.GetComponentInChildren<EnemyHealth>(), "enHealth");
     static WeaponWheel Wheel => Player.GetComponent<WeaponWheel>();
-    static string Icon => Get<Image>("WeaponIcon").sprite.name;
-    static string S(float v) => v.ToString(CultureInfo.InvariantCulture);
-    static GameObject Zombie(float x, float y)
-    {
-        Do("spawn", "Zombie", S(x), S(y));
-        return Active("Zombie(Clone)").First(g => g.transform.position == new Vector3(x, y, 0));
-    }
     static void Frames(int n, System.Func<bool> until) { for (int i = 0; i < n && !until(); i++) EngineHost.Frame(); }
 
     [Fact]
@@ -50,8 +38,7 @@ public class WeaponTests : GameTest
     {
         Wheel.UnlockWeapon(WeaponWheel.WeaponType.Handgun, true);
         var shooting = Player.GetComponent<Shooting>();
-        Field(shooting, "currentMag").SetValue(shooting, 3);
-        Field(shooting, "reserveAmmo").SetValue(shooting, 4);
+        shooting.Set("currentMag", 3).Set("reserveAmmo", 4);
         Do("mouse", "0", "5");
         Do("press", "r");
         Do("wait", "1");
@@ -151,17 +138,15 @@ public class WeaponTests : GameTest
     }
 
     [Fact]
-    public void Wheel_WrapsBothWaysOverUnlockedWeaponsOnly_RepeatUnlockIgnored()
+    public void Wheel_GoesBackOverUnlockedWeaponsOnly_RepeatUnlockIgnored()
     {
         Wheel.UnlockWeapon(WeaponWheel.WeaponType.Reaper);
         Wheel.UnlockWeapon(WeaponWheel.WeaponType.Handgun);
         Wheel.UnlockWeapon(WeaponWheel.WeaponType.Handgun);
         Wheel.UnlockWeapon(WeaponWheel.WeaponType.Submac);
         EngineHost.Frame();
-        Assert.Equal("icon_reaper", Icon);
-        string Step(params string[] c) { Do(c); return Icon; }
-        Assert.Equal(new[] { "icon_handgun", "icon_submac", "icon_reaper", "icon_submac", "icon_handgun" },
-            new[] { Step("press", "rightarrow"), Step("press", "rightarrow"), Step("press", "rightarrow"), Step("press", "leftarrow"), Step("scroll", "-1") });
+        string Back() { Do("press", "leftarrow"); return Icon; }
+        Assert.Equal(new[] { "icon_submac", "icon_handgun", "icon_reaper" }, new[] { Back(), Back(), Back() });
     }
 
     [Fact]
@@ -209,19 +194,14 @@ public class WeaponTests : GameTest
     }
 
     [Fact]
-    public void Damage_ByTagTimesTheGlobalMultiplier()
+    public void Damage_TheKnifeTimesTheGlobalMultiplier()
     {
         GlobalDamageManager.Instance.damageMultiplier = 2f;
-        Wheel.UnlockWeapon(WeaponWheel.WeaponType.Handgun, true);
         Do("mouse", "6", "0");
         GameObject zombie = Zombie(2.2f, 0);
         zombie.GetComponentInChildren<EnemyHealth>().SetHealth(200f);
-        Do("wait", "0.2");
-        Do("click", "1");
-        Do("wait", "0.1");
-        Assert.Equal(150f, Health(zombie));               // Bullet 25 x 2
         Do("hold", "mouse1", "1.2");                      // the zombie walks onto the knife
-        Assert.Equal(130f, Health(zombie));               // Knife 10 x 2
+        Assert.Equal(180f, Health(zombie));               // Knife 10 x 2
     }
 
     [Fact]

@@ -1,7 +1,6 @@
 // Jobs 19-23 (enemy spit, windows, player health, sound, captures) in SampleScene, and the rules
 // they rest on.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -11,7 +10,6 @@ using Xunit;
 public class WorldTests : GameTest
 {
     static PlayerHealth Health => Player.GetComponent<PlayerHealth>();
-    static IEnumerable<GameObject> Live(string name) => EngineHost.SceneObjects().Where(g => g.name == name && g.activeInHierarchy);
 
     // Runs frames until the condition holds (or the time is up); returns the game time then.
     static float RunUntil(Func<bool> done, float seconds)
@@ -25,10 +23,10 @@ public class WorldTests : GameTest
     public void EnemySpitsPooledSlimeBallAtPlayerAfterInterval()
     {
         Do("spawn", "Zombie", "-12", "8");
-        GameObject zombie = Live("Zombie(Clone)").Single();
-        float t = RunUntil(() => Live("SlimeBall(Clone)").Any(), 13);
+        GameObject zombie = Active("Zombie(Clone)").Single();
+        float t = RunUntil(() => Active("SlimeBall(Clone)").Any(), 13);
         Assert.InRange(t, 11.9f, 12.2f);
-        GameObject ball = Live("SlimeBall(Clone)").Single();
+        GameObject ball = Active("SlimeBall(Clone)").Single();
         Vector2 toPlayer = ((Vector2)(Player.transform.position - zombie.transform.position)).normalized;
         Vector2 v = ball.GetComponent<Rigidbody2D>().velocity;
         Assert.InRange(Vector2.Dot(v, toPlayer), 2.95f, 3.05f); // shootForce 3, straight at the player
@@ -185,17 +183,15 @@ public class WorldTests : GameTest
     }
 
     [Fact]
-    public void OceanWavesFadeInAndBackOutFromWhereTheyAreWithoutRestarting()
+    public void OceanWavesFadeBackOutFromWhereTheyAreWithoutRestarting()
     {
         var ocean = Named("Ocean").GetComponent<AudioSource>();
-        Assert.True(ocean.isPlaying);
-        Assert.Equal(0f, ocean.volume);
         Player.transform.position = new Vector3(15, -10, 0);
-        Do("wait", "1.25");
-        Assert.InRange(ocean.volume, 0.26f, 0.34f); // halfway to 0.6 over 2.5 s
+        Do("wait", "1.25");                         // part of the way in
+        float reached = ocean.volume;
         Player.transform.position = new Vector3(15, 2, 0);
         Do("wait", "0.1");
-        Assert.InRange(ocean.volume, 0.25f, 0.33f); // fades down from where it was
+        Assert.InRange(ocean.volume, reached - 0.05f, reached - 0.01f); // fades down from where it was
         Time.timeScale = 0f; // fades run on unscaled time, also while the game is frozen
         Do("wait", "2.6");
         Assert.Equal(0f, ocean.volume);

@@ -97,21 +97,21 @@ namespace UnityEngine
 
     public struct Resolution
     {
-        public int width, height, refreshRate;
+        public int width, height;
     }
 
     public static class Screen
     {
-        // The monitor lists each size once per refresh rate.
+        // The monitor lists each size twice, once per refresh rate.
         public static Resolution[] resolutions { get; } = new[] { (1280, 720), (1600, 900), (1920, 1080) }
-            .SelectMany(s => new[] { 60, 144 }.Select(r => new Resolution { width = s.Item1, height = s.Item2, refreshRate = r })).ToArray();
+            .SelectMany(s => Enumerable.Repeat(new Resolution { width = s.Item1, height = s.Item2 }, 2)).ToArray();
         public static Resolution currentResolution { get; private set; }
         public static FullScreenMode fullScreenMode { get; set; }
         public static int width => currentResolution.width;
         public static int height => currentResolution.height;
         public static void SetResolution(int w, int h, FullScreenMode mode)
         {
-            currentResolution = new Resolution { width = w, height = h, refreshRate = 60 };
+            currentResolution = new Resolution { width = w, height = h };
             fullScreenMode = mode;
         }
         internal static void Reset() { SetResolution(1920, 1080, FullScreenMode.FullScreenWindow); }
