@@ -96,8 +96,8 @@ public static class Program
         s.Append("Sounds: " + string.Join(", ", sounds) + "\n");
         foreach (AudioMixer mixer in EngineHost.SceneObjects().Select(g => g.GetComponent<OptionsController>()).Where(o => o != null && o.audioMixer != null).Select(o => o.audioMixer).Distinct())
         {
-            var held = new[] { "MusicVolume", "SFXVolume", "EnvironmentVolume" }.Where(p => mixer.GetFloat(p, out _));
-            s.Append("Mixer: " + string.Join(", ", held.Select(p => { mixer.GetFloat(p, out float db); return $"{p} {db:F2} dB"; })) + "\n");
+            var held = new[] { "MusicVolume", "SFXVolume", "EnvironmentVolume" }.Select(p => mixer.GetFloat(p, out float db) ? $"{p} {db:F2} dB" : null);
+            s.Append("Mixer: " + string.Join(", ", held.Where(h => h != null)) + "\n");
         }
         GameObject player = GameObject.FindGameObjectWithTag("Player");
         if (player != null)

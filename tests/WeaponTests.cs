@@ -187,7 +187,7 @@ public class WeaponTests : GameTest
         Assert.Equal("1130", TextOf("BankText"));
         Assert.Equal("Kills: 1", TextOf("KillsText"));
         Assert.False(zombie.activeSelf);
-        GameObject body = Assert.Single(Active("DeadBody2(Clone)").Concat(Active("DeadBody(Clone)")));
+        GameObject body = Assert.Single(Active("DeadBody2(Clone)", "DeadBody(Clone)"));
         Assert.Equal(health.transform.position, body.transform.position);
         for (int i = 0; i < 10; i++) Zombie(-14 + i, -10);   // it went back to the pool of ten: none added
         Assert.Equal(10, EngineHost.SceneObjects().Count(g => g.name == "Zombie(Clone)"));
