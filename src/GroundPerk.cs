@@ -40,6 +40,7 @@ public class GroundPerk : MonoBehaviour
     void ResetPerk()
     {
         timer = lifetime;
+        flashRoutine = null; // a coroutine stopped at despawn leaves its handle behind
 
         if (spriteRenderer != null)
         {

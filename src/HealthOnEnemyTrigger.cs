@@ -24,7 +24,7 @@ public class HealthOnEnemyTrigger : MonoBehaviour
     public float destroyVolume = 1f;
     public float destroyPitchVariation = 0.1f;
 
-    private bool enemyInZone = false;
+    private int enemiesInZone = 0;
     private bool playerInZone = false;
     private float damageTimer = 0f;
 
@@ -35,7 +35,7 @@ public class HealthOnEnemyTrigger : MonoBehaviour
     {
         // Reset when placed/enabled
         health = 100;
-        enemyInZone = false;
+        enemiesInZone = 0;
         playerInZone = false;
         damageTimer = 0f;
 
@@ -61,7 +61,7 @@ public class HealthOnEnemyTrigger : MonoBehaviour
 
     void Update()
     {
-        if (enemyInZone)
+        if (enemiesInZone > 0)
         {
             damageTimer += Time.deltaTime;
             // A tick happens every half second and each removes damagePerSecond, so the actual
@@ -100,7 +100,7 @@ public class HealthOnEnemyTrigger : MonoBehaviour
     {
         if (other.CompareTag("Enemy"))
         {
-            enemyInZone = true;
+            enemiesInZone++;
         }
         else if (other.CompareTag("Enemy2"))
         {
@@ -125,9 +125,8 @@ public class HealthOnEnemyTrigger : MonoBehaviour
     {
         if (other.CompareTag("Enemy"))
         {
-            // Any enemy leaving clears the flag, even if others are still in the zone.
-            enemyInZone = false;
-            damageTimer = 0f; // stop ticking
+            // Ticking stops once the last enemy in the zone has left.
+            if (--enemiesInZone == 0) damageTimer = 0f; // stop ticking
         }
         else if (other.CompareTag("Player"))
         {

@@ -17,8 +17,8 @@ public class MyPaths : MonoBehaviour
         enemyBasics = enemy.GetComponent<EnemyBasics>();
         enemyShoot = enemyParent.GetComponent<EnemyShoot>();
         aiPath = GetComponent<AIPath>();
-        // Max speed is applied once here as the default; later changes to enemySpeed are not pushed
-        // to aiPath, and the round's speed set at spawn is kept.
+        // Max speed is applied once here as the default; the round's speed set at spawn is kept, and
+        // Update stops the enemy while enemySpeed is 0.
         aiPath.maxSpeed = enemySpeed;
     }
 
@@ -35,5 +35,6 @@ public class MyPaths : MonoBehaviour
         {
             enemySpeed = 1;
         }
+        aiPath.isStopped = enemySpeed == 0;
     }
 }

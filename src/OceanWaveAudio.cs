@@ -70,6 +70,12 @@ public class OceanWaveAudio : MonoBehaviour
         }
     }
 
+    void OnEnable()
+    {
+        // OnDisable silenced the loop; back on with the player still inside, it fades in again.
+        if (playerInZone) fadeCoroutine = StartCoroutine(FadeVolume(audioSource.volume, maxVolume, fadeDuration));
+    }
+
     void OnTriggerEnter2D(Collider2D other)
     {
         if (other.CompareTag("Player"))

@@ -77,8 +77,8 @@ public class OptionsController : MonoBehaviour
             {
                 addedResolutions.Add(res);
                 resolutionOptions.Add(res);
-                if (resolutions[i].width == Screen.currentResolution.width &&
-                    resolutions[i].height == Screen.currentResolution.height)
+                if (resolutions[i].width == Screen.width &&
+                    resolutions[i].height == Screen.height)
                 {
                     currentResolutionIndex = resolutionOptions.Count - 1;
                 }
@@ -161,8 +161,9 @@ public class OptionsController : MonoBehaviour
     /// </summary>
     private void RefreshUIToCurrent()
     {
-        // Resolution: Find index by comparing current Screen.currentResolution
-        string currentRes = Screen.currentResolution.width + " x " + Screen.currentResolution.height;
+        // Resolution: Find index by comparing the game's own size (Screen.currentResolution is the
+        // desktop's when windowed)
+        string currentRes = Screen.width + " x " + Screen.height;
         int resIndex = 0;
         bool found = false;
         for (int i = 0; i < resolutionDropdown.options.Count; i++)

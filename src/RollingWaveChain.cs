@@ -56,9 +56,9 @@ public class RollingWaveChain : MonoBehaviour
 
             // Optional: smooth using curve (feels nicer)
             float normalized = (sine + 1f) / 2f; // 0 → 1
-            // The curve is read on 0 to 1 and the sign of the sine is reapplied, so the offset
-            // stays in ±waveHeight when the curve stays in -1 to 1.
-            float curved = waveShape.Evaluate(normalized) * waveHeight * (sine >= 0 ? 1 : -1);
+            // The curve is read on 0 to 1 and maps it to -1 to 1, so the offset stays in
+            // ±waveHeight and dips below rest where the sine is negative.
+            float curved = waveShape.Evaluate(normalized) * waveHeight;
 
             // Apply vertical offset
             Vector3 newPos = originalPositions[i];

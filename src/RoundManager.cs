@@ -327,7 +327,7 @@ public class RoundManager : MonoBehaviour
             if (localSpawnedCount >= count * 0.75f)
             {
                 float progress = (float)localSpawnedCount / count;
-                float increaseAmount = Mathf.Lerp(0f, 10f - maxDelay, progress - 0.75f);
+                float increaseAmount = Mathf.Lerp(0f, 10f - maxDelay, (progress - 0.75f) / 0.25f);
                 delay = Mathf.Clamp(delay + increaseAmount, minDelay, 10f);
             }
 

@@ -60,7 +60,7 @@ public class MenuTests : GameTest
         Do("slide", "MusicSlider", "0.5");
         Do("ui", "ApplyButton");
 
-        Assert.Equal((1280, 720), (Screen.currentResolution.width, Screen.currentResolution.height));
+        Assert.Equal((1280, 720), (Screen.width, Screen.height));
         Assert.Equal(FullScreenMode.Windowed, Screen.fullScreenMode);
         Assert.Equal(60, Application.targetFrameRate);
         Assert.Equal(0, QualitySettings.vSyncCount);
@@ -69,6 +69,11 @@ public class MenuTests : GameTest
         PlayerPrefs.Reload();
         Assert.Equal(new[] { 0, 0, 1, 0 }, new[] { "ResolutionIndex", "WindowModeIndex", "FPSIndex", "VSyncIndex" }.Select(k => PlayerPrefs.GetInt(k, -9)));
         Assert.Equal(0.5f, PlayerPrefs.GetFloat("MusicVolume"));
+
+        Do("ui", "BackButton");
+        Do("wait", "0.1");
+        Do("ui", "OptionsButton");
+        Assert.Equal("1280 x 720", TextOf("ResolutionDropdownLabel"));   // the window's size, not the desktop's
     }
 
     // The dropdowns list each size once and, with nothing saved, show the settings in effect.

@@ -232,7 +232,7 @@ public class PickupTests : GameTest
     }
 
     [Fact]
-    public void Barrier_AZombieKeepsTakingItDownAfterASlimeBallHasPassed()
+    public void Barrier_AZombieKeepsTakingItDownAfterASlimeBallOrAnotherZombieHasLeft()
     {
         Player.GetComponent<BarrierBuilder>().woodCount = 10;
         Do("mouse", "3", "0");
@@ -246,5 +246,11 @@ public class PickupTests : GameTest
         ball.transform.position = new Vector3(1.8f, 6);
         Do("wait", "0.5");
         Assert.Equal(30, health.health);
+        GameObject first = Active("Zombie(Clone)").Single();
+        Do("spawn", "Zombie", "2", "0");       // a second zombie comes and goes again
+        Do("wait", "0.1");
+        Active("Zombie(Clone)").Single(z => z != first).transform.position = new Vector3(2, 6);
+        Do("wait", "0.5");
+        Assert.Equal(20, health.health);
     }
 }

@@ -138,12 +138,15 @@ public class PlayTests : GameTest
         EngineHost.Run(1.1f);
         Assert.Equal("enemy_spit", basics.animator.CurrentState);
         shoot.shootInterval = 100f;
-        EngineHost.Run(0.7f);                              // the spit clip is 0.6 s
+        Vector3 spitAt = zombie.transform.position;
+        EngineHost.Run(0.3f);
+        Assert.Equal(spitAt, zombie.transform.position);   // it stands while it spits
+        EngineHost.Run(0.4f);                              // the spit clip is 0.6 s
         Assert.False(shoot.isVomit);
         Assert.Equal("enemy_walk", basics.animator.CurrentState);
         Assert.Equal(1f, basics.animator.GetFloat("Speed"));
         EngineHost.Run(1.2f);
-        Assert.InRange(Vector2.Distance(zombie.transform.position, Player.transform.position), 0.5f, 1.5f); // 3 s at speed 1
+        Assert.InRange(Vector2.Distance(zombie.transform.position, Player.transform.position), 1.4f, 2.2f); // 3 s at speed 1, 0.6 s of them spitting
         GameObject outside = Named("WindowZombie");       // walks into the window north of the room
         Assert.True(outside.GetComponentInChildren<EnemyBasics>().breakWindow);
         Assert.Equal(0f, outside.GetComponent<MyPaths>().enemySpeed);

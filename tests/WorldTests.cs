@@ -152,9 +152,10 @@ public class WorldTests : GameTest
         // "Segment2: (13.80, 13.80) angle 15.0 sprite Segment2": the heights, the chain standing at y 13
         float[] Heights() => Enumerable.Range(0, 5).Select(i => float.Parse(Do("show", "Segment" + i).Split(", ", 2)[1].Split(')')[0], System.Globalization.CultureInfo.InvariantCulture) - 13f).ToArray();
         float[] ys = Heights();
-        Assert.All(ys, y => Assert.InRange(y, 0f, 0.81f));                   // up to the wave height, 0.8, to two decimals
+        Assert.All(ys, y => Assert.InRange(y, -0.81f, 0.81f));               // within the wave height, 0.8, to two decimals
+        Assert.Contains(ys, y => y < 0f);                                    // and below the line where the sine is negative
         Assert.True(ys.Distinct().Count() >= 3);         // neighbours at different heights, but for a pair the crest passes between
-        Do("wait", "0.05");
+        Do("wait", "0.15");                              // the segments' phases stand a fifth of a cycle apart; this is 0.225 of one
         float[] later = Heights();
         Assert.NotEqual(Array.IndexOf(ys, ys.Max()), Array.IndexOf(later, later.Max()));   // the crest moves on
     }

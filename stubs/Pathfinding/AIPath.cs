@@ -16,6 +16,7 @@ namespace Pathfinding
         public float repathRate = 0.5f;
         public float pickNextWaypointDist = 0.5f;
         public float endReachedDistance = 0.1f; // for the last waypoint
+        public bool isStopped; // keeps its path but stands still
 
         public Vector3 destination { get; set; } = Vector3.positiveInfinity; // infinity: no destination
         public System.Action onSearchPath { get; set; }
@@ -52,7 +53,7 @@ namespace Pathfinding
 
             Vector2 pos = Position();
             Vector2 step = new Vector2(0f, 0f);
-            if (path != null)
+            if (path != null && !isStopped)
             {
                 int last = path.vectorPath.Count - 1;
                 while (wp < last && Vector2.Distance(pos, path.vectorPath[wp]) < pickNextWaypointDist) wp++;

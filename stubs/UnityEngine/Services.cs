@@ -105,13 +105,15 @@ namespace UnityEngine
         // The monitor lists each size twice, once per refresh rate.
         public static Resolution[] resolutions { get; } = new[] { (1280, 720), (1600, 900), (1920, 1080) }
             .SelectMany(s => Enumerable.Repeat(new Resolution { width = s.Item1, height = s.Item2 }, 2)).ToArray();
-        public static Resolution currentResolution { get; private set; }
+        // In a window, currentResolution is the desktop's, and width and height the window's.
+        static Resolution size;
+        public static Resolution currentResolution => fullScreenMode == FullScreenMode.Windowed ? new Resolution { width = 1920, height = 1080 } : size;
         public static FullScreenMode fullScreenMode { get; set; }
-        public static int width => currentResolution.width;
-        public static int height => currentResolution.height;
+        public static int width => size.width;
+        public static int height => size.height;
         public static void SetResolution(int w, int h, FullScreenMode mode)
         {
-            currentResolution = new Resolution { width = w, height = h };
+            size = new Resolution { width = w, height = h };
             fullScreenMode = mode;
         }
         internal static void Reset() { SetResolution(1920, 1080, FullScreenMode.FullScreenWindow); }
