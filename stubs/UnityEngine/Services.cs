@@ -106,8 +106,9 @@ namespace UnityEngine
         public static Resolution[] resolutions { get; } = new[] { (1280, 720), (1600, 900), (1920, 1080) }
             .SelectMany(s => Enumerable.Repeat(new Resolution { width = s.Item1, height = s.Item2 }, 2)).ToArray();
         // In a window, currentResolution is the desktop's, and width and height the window's.
+        static readonly Resolution desktop = new Resolution { width = 1920, height = 1080 };
         static Resolution size;
-        public static Resolution currentResolution => fullScreenMode == FullScreenMode.Windowed ? new Resolution { width = 1920, height = 1080 } : size;
+        public static Resolution currentResolution => fullScreenMode == FullScreenMode.Windowed ? desktop : size;
         public static FullScreenMode fullScreenMode { get; set; }
         public static int width => size.width;
         public static int height => size.height;
@@ -116,7 +117,7 @@ namespace UnityEngine
             size = new Resolution { width = w, height = h };
             fullScreenMode = mode;
         }
-        internal static void Reset() { SetResolution(1920, 1080, FullScreenMode.FullScreenWindow); }
+        internal static void Reset() { SetResolution(desktop.width, desktop.height, FullScreenMode.FullScreenWindow); }
         static Screen() { Reset(); }
     }
 
