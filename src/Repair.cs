@@ -36,7 +36,7 @@ public class Repair : MonoBehaviour
         }
 
         // Counting stops past 5, so hitTimes2 can reach at most 6 after the last tick.
-        if (isEnemy2 == true && hitTimes2 <= (5))
+        if (isEnemy2 && hitTimes2 <= 5)
         {
             timer2 -= Time.deltaTime;
         }
@@ -109,7 +109,7 @@ public class Repair : MonoBehaviour
     {
         // While an enemy touches the window, the linked enemy's shooting is turned off, and turned
         // back on when it leaves.
-        if (collision.collider.gameObject.tag == ("Enemy"))
+        if (collision.collider.gameObject.tag == "Enemy")
         {
             isEnemy2 = true;
             enemy.GetComponent<EnemyShoot>().enabled = false;
@@ -118,7 +118,7 @@ public class Repair : MonoBehaviour
 
     void OnCollisionExit2D(Collision2D collision)
     {
-        if (collision.collider.gameObject.tag == ("Enemy"))
+        if (collision.collider.gameObject.tag == "Enemy")
         {
             isEnemy2 = false;
             enemy.GetComponent<EnemyShoot>().enabled = true;

@@ -385,7 +385,7 @@ public class Shooting : MonoBehaviour
         Vector3 mouseWorldPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         mouseWorldPos.z = 0f;
 
-        Vector2 toMouse = (Vector2)(mouseWorldPos - transform.position);
+        Vector2 toMouse = mouseWorldPos - transform.position;
 
         // Ignore shooting if aim is too close to player
         if (toMouse.magnitude < 0.05f)
