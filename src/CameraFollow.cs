@@ -35,10 +35,10 @@ public class CameraFollow : MonoBehaviour
     void Update()
     {
         // Follow logic
-        Vector3 smoothedPos = target.position + offset;
+        Vector3 desiredPos = target.position + offset;
         // SmoothDamp keeps velocity across frames, so the camera trails the target by roughly
         // smoothTime (0.25 s).
-        transform.position = Vector3.SmoothDamp(transform.position, smoothedPos, ref velocity, smoothTime);
+        transform.position = Vector3.SmoothDamp(transform.position, desiredPos, ref velocity, smoothTime);
 
         // Perk zoom
         if (!isDeathZooming && Mathf.Abs(currentPPU - targetPPU) > 0.01f)
