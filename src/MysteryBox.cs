@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Paid spinner: Idle -&gt; Spinning -&gt; RewardReady (or a joker result) -&gt; Idle, with E
+/// Paid spinner: Idle -> Spinning -> RewardReady (or a joker result) -> Idle, with E
 /// driving each step while the player stands in the trigger.
 /// </summary>
 public class MysteryBox : MonoBehaviour
