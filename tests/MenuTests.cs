@@ -1,4 +1,4 @@
-// Jobs 1-5 of shared/JOBS.md: the main menu (buttons, music and background, options, links) and
+// The main menu (buttons, music and background, options, links) and
 // the dropdown sample, driven through the example's commands.
 using System.Linq;
 using TMPro;
@@ -11,7 +11,7 @@ public class MenuTests : GameTest
 {
     public MenuTests() : base("MainMenu") { }
 
-    // Job 1: Options swaps the panels, Quit quits, the menu resets the time scale and Play starts the game.
+    // Options swaps the panels, Quit quits, the menu resets the time scale and Play starts the game.
     [Fact]
     public void MenuButtons_OpenOptionsQuitAndPlay()
     {
@@ -32,7 +32,7 @@ public class MenuTests : GameTest
         Assert.Equal(1f, Time.timeScale);
     }
 
-    // Job 2: a song of the list loops; the background drifts near its place.
+    // A song of the list loops; the background drifts near its place.
     [Fact]
     public void MenuMusicLoopsAndBackgroundDrifts()
     {
@@ -48,7 +48,7 @@ public class MenuTests : GameTest
         Assert.True(mean.magnitude < 2f && offsets.All(o => o.magnitude < 7.1f), $"background drifts off its place: mean {mean}");
     }
 
-    // Job 3: Apply sets resolution, window mode, frame rate, VSync and the mixer in dB, and saves all.
+    // Apply sets resolution, window mode, frame rate, VSync and the mixer in dB, and saves all.
     [Fact]
     public void OptionsApplySetsAndSavesTheChoices()
     {
@@ -139,7 +139,7 @@ public class MenuTests : GameTest
         Assert.Equal(1920, Screen.currentResolution.width);
     }
 
-    // Job 4: the Patreon and Discord buttons and the link in the text open their addresses.
+    // The Patreon and Discord buttons and the link in the text open their addresses.
     [Fact]
     public void LinksOpenTheirAddresses()
     {
@@ -168,7 +168,7 @@ public class DropdownSampleTests : GameTest
 {
     public DropdownSampleTests() : base("DropdownSample") { }
 
-    // Job 5: the button shows both dropdowns' values.
+    // The button shows both dropdowns' values.
     [Fact]
     public void ButtonShowsBothValues()
     {

@@ -1,4 +1,4 @@
-// Jobs 16–18: ground perks, the mystery box, wood and barriers in SampleScene.
+// Ground perks, the mystery box, wood and barriers in SampleScene.
 using System.Collections.Generic;
 using System.Linq;
 using Pathfinding;

@@ -1,4 +1,4 @@
-// Jobs 6, 7, 8 and 12 of shared/JOBS.md in SampleScene: moving, rounds, chasing and the HUD.
+// Moving, rounds, chasing and the HUD in SampleScene.
 using System.Linq;
 using System.Reflection;
 using Pathfinding;
@@ -10,7 +10,7 @@ public class PlayTests : GameTest
 {
 
     [Fact]
-    public void Job6_WasdMovesAndSprintSpendsStamina_PlayerFacesTheMouse_CameraFollowsAndSways()
+    public void WasdMovesAndSprintSpendsStamina_PlayerFacesTheMouse_CameraFollowsAndSways()
     {
         Do("mouse", "5", "0");
         Do("hold", "d", "0.5");                           // walking: 5 units a second
@@ -53,7 +53,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void Job7_RoundOneSpawnsAtThePlayersZone_OneSecondAfterThePreSpawnEffect()
+    public void RoundOneSpawnsAtThePlayersZone_OneSecondAfterThePreSpawnEffect()
     {
         Assert.Equal("Round: 1", TextOf("RoundText"));
         Assert.Empty(Get<SpawnZone>("ZoneRoom").GetActiveSpawnPoints());   // the player is in the main room
@@ -129,7 +129,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void Job8_EnemiesHeadForThePlayer_WalkAndSpit_WindowContactFlagged()
+    public void EnemiesHeadForThePlayer_WalkAndSpit_WindowContactFlagged()
     {
         GameObject zombie = Zombie(4, 0);
         var basics = zombie.GetComponentInChildren<EnemyBasics>();
@@ -186,7 +186,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void Job12_HudShowsMoneyAndKills_CTogglesTheControlsAndTheReminder()
+    public void HudShowsMoneyAndKills_CTogglesTheControlsAndTheReminder()
     {
         Assert.Equal("1000", TextOf("BankText"));
         Assert.Equal("Kills: 0", TextOf("KillsText"));

@@ -1,4 +1,4 @@
-// Jobs 13–15: the buy station, the doors and the perk stations in SampleScene.
+// The buy station, the doors and the perk stations in SampleScene.
 using Pathfinding;
 using UnityEngine;
 using Xunit;

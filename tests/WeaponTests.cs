@@ -1,4 +1,4 @@
-// Jobs 9, 10 and 11 of shared/JOBS.md in SampleScene: shooting, the weapon wheel, hitting and killing.
+// Shooting, the weapon wheel, hitting and killing in SampleScene.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -10,7 +10,7 @@ public class WeaponTests : GameTest
     static void Frames(int n, System.Func<bool> until) { for (int i = 0; i < n && !until(); i++) EngineHost.Frame(); }
 
     [Fact]
-    public void Job9_HandgunFiresPooledBulletsAtTheMouse_AtItsRate_RReloadsFromTheReserve()
+    public void HandgunFiresPooledBulletsAtTheMouse_AtItsRate_RReloadsFromTheReserve()
     {
         Do("mouse", "0", "8");
         Do("hold", "w", "0.8");                           // through the handgun box: the handgun and a magazine
@@ -103,7 +103,7 @@ public class WeaponTests : GameTest
     }
 
     [Fact]
-    public void Job10_BoxesUnlockInPickupOrder_ArrowsAndScrollCycle_GrabAndStabPoses()
+    public void BoxesUnlockInPickupOrder_ArrowsAndScrollCycle_GrabAndStabPoses()
     {
         Do("mouse", "0", "8");
         WalkTo(3, 3.3f);                                  // into the shotgun box first
@@ -168,7 +168,7 @@ public class WeaponTests : GameTest
     }
 
     [Fact]
-    public void Job11_HitsCostHealthAndPay10_AKillPays100_CountsAndLeavesACorpse()
+    public void HitsCostHealthAndPay10_AKillPays100_CountsAndLeavesACorpse()
     {
         Wheel.UnlockWeapon(WeaponWheel.WeaponType.Handgun, true);
         Do("mouse", "6", "0");

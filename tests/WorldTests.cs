@@ -1,4 +1,4 @@
-// Jobs 19-23 (enemy spit, windows, player health, sound, captures) in SampleScene, and the rules
+// Enemy spit, windows, player health, sound and captures in SampleScene, and the rules
 // they rest on.
 using System;
 using System.IO;
